@@ -141,10 +141,8 @@ namespace AutoUpdate.helper
                 binaryReader.Close();
                 binaryWriter.Close();
 
-                fileReader.Flush();
                 fileReader.Close();
 
-                fileWriter.Flush();
                 fileWriter.Close();
 
                 return true;
