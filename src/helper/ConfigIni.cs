@@ -39,19 +39,20 @@ namespace AutoUpdate.helper
         public static void SetINI(Dictionary<string, string> config)
         {
             List<string> lines = new List<string>(File.ReadAllLines(ConfigFile));
-            List<string> keys = new List<string>(config.Keys);
+            Dictionary<string, string> newValues = new Dictionary<string, string>(config);
             for (int i = 0; i < lines.Count; i++)
             {
                 int index = lines[i].IndexOf('=');
                 string key = index > 0 ? lines[i].Substring(0, index).Trim() : null;
-                if (key != null && keys.Remove(key))
+                if (key != null && config.ContainsKey(key))
                 {
                     lines[i] = key + "=" + config[key];
+                    newValues.Remove(key);
                 }
             }
-            foreach (string key in keys)
+            foreach (KeyValuePair<string, string> pair in newValues)
             {
-                lines.Add(key + "=" + config[key]);
+                lines.Add(pair.Key + "=" + pair.Value);
             }
             File.WriteAllLines(ConfigFile, lines);
         }
