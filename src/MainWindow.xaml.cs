@@ -55,6 +55,7 @@ namespace AutoUpdate
             SetProgress(10);
             string outDir=Constant.AppDir + "update/main";
             List<FileInfo> sourceFileList=new List<FileInfo>();
+            bool isUpdated = true;
             try
             {
                 ZipClass.UnRarOrZipFile(UseUpdating.MainAppUpdateZip, outDir);
@@ -62,7 +63,7 @@ namespace AutoUpdate
                 //循环更新其他文件
                 sourceFileList = FSO.GetAllFilesInDirectory(outDir);
             }
-            catch { }
+            catch { isUpdated = false; }
             Thread.Sleep(800);
             SetProgress(50);
 
@@ -89,14 +90,17 @@ namespace AutoUpdate
                 {
                     FSO.CopyFile(sourceFile, (Constant.AppDir + desFile));
                 }
-                catch { }
+                catch { isUpdated = false; }
             }
 
-            //更新完成把配置文件修改成：成功不更新（0:关闭软件,1:成功不更新,2:更新）
+            //更新完成把配置文件修改成：成功不更新（0:关闭软件,1:成功不更新,2:更新）；解压或复制失败时保留 2，下次启动重试
             Thread.Sleep(1000);
             SetProgress(80);
-            config[UseUpdating.Startup_Key] = "1";
-            ConfigIni.SetINI(config);
+            if (isUpdated)
+            {
+                config[UseUpdating.Startup_Key] = "1";
+                ConfigIni.SetINI(config);
+            }
 
             Thread.Sleep(1000);
             SetProgress(99);

@@ -48,7 +48,7 @@ namespace AutoUpdate.helper
             }
             else
             {
-                double MB = KB / 1024;
+                double MB = KB / 1024.0;
                 if (MB < 1)
                 {
                     return KB.ToString() + "KB";
@@ -99,14 +99,14 @@ namespace AutoUpdate.helper
             DirectoryInfo[] dirs = od.GetDirectories();
             foreach (DirectoryInfo d in dirs)
             {
-                CopyDirInfo(d, d.FullName, newDir + d.FullName.Replace(oldDir, ""));
+                CopyDirInfo(d, d.FullName, Path.Combine(newDir, d.Name));
             }
             
             //文件
             FileInfo[] files = od.GetFiles();
             foreach (FileInfo f in files)
             {
-                CopyFile(f.FullName, newDir + f.FullName.Replace(oldDir, ""));
+                CopyFile(f.FullName, Path.Combine(newDir, f.Name));
             }
            
         }
@@ -302,7 +302,7 @@ namespace AutoUpdate.helper
         public static string GetFileSize(string filePath)
         {
             FileInfo info = new FileInfo(@filePath);
-            return ((float)(info.Length / 1024L)).ToString() + "KB";
+            return ((float)info.Length / 1024L).ToString() + "KB";
         }
         /// <summary>
         /// 判断文件是否存在

@@ -36,11 +36,14 @@ namespace AutoUpdate.Tests
             Put("src/sub/b.txt", "b");
 
             FSO.CopyDirectory(dir + "/src", dir + "/dst");
+            FSO.CopyDirectory(dir + "/src/", dir + "/dstTrailing");
             FSO.CopyFile(dir + "/src/a.txt", dir + "/one/two/a.txt");
             bool copied = FSO.CopyFileStream(dir + "/src/sub/b.txt", dir + "/b.txt");
 
             Assert.Equal("a", File.ReadAllText(dir + "/dst/a.txt"));
             Assert.Equal("b", File.ReadAllText(dir + "/dst/sub/b.txt"));
+            Assert.Equal("a", File.ReadAllText(dir + "/dstTrailing/a.txt"));
+            Assert.Equal("b", File.ReadAllText(dir + "/dstTrailing/sub/b.txt"));
             Assert.Equal("a", File.ReadAllText(dir + "/one/two/a.txt"));
             Assert.True(copied);
             Assert.Equal("b", File.ReadAllText(dir + "/b.txt"));
