@@ -78,16 +78,15 @@ namespace AutoUpdate.helper
         public static void CopyDirectory(string oldDir, string newDir)
         {
             DirectoryInfo dir = new DirectoryInfo(oldDir);
-            CopyDirInfo(dir, oldDir, newDir);
+            CopyDirInfo(dir, newDir);
         }
 
         /// <summary>
         /// 复制目录及其文件 
         /// </summary>
         /// <param name="od">复制前的目录(物理路径)</param>
-        /// <param name="oldDir">复制前的目录(物理路径)</param>
         /// <param name="newDir">复制后的目录(物理路径)</param>
-        private static void CopyDirInfo(DirectoryInfo od, string oldDir, string newDir)
+        private static void CopyDirInfo(DirectoryInfo od, string newDir)
         {
             //在新目录下创建目录
             if (!FSO.DirIsExist(newDir))
@@ -99,7 +98,7 @@ namespace AutoUpdate.helper
             DirectoryInfo[] dirs = od.GetDirectories();
             foreach (DirectoryInfo d in dirs)
             {
-                CopyDirInfo(d, d.FullName, Path.Combine(newDir, d.Name));
+                CopyDirInfo(d, Path.Combine(newDir, d.Name));
             }
             
             //文件
