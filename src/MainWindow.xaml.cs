@@ -44,8 +44,8 @@ namespace AutoUpdate
 
         private void Updating()
         {
-            bool isTrue = FSO.FileExists(UseUpdating.MainAppUpdateZip);
-            if(!isTrue)
+            bool zipExists = FSO.FileExists(UseUpdating.MainAppUpdateZip);
+            if(!zipExists)
             {
                 RunMainApp();
                 return;
