@@ -245,7 +245,6 @@ namespace AutoUpdate.helper
         /// <returns>长度为3的long型数组(统计长度,目录数量,文件数量)</returns>
         public static long[] GetDirInfos(string dir)
         {
-            long[] DirInfoList = new long[3];
             DirectoryInfo d = new DirectoryInfo(@dir);
             return DirInfo(d);
         }
